@@ -144,7 +144,7 @@ public class Pruebas
     }
 
     [Fact]
-    public void OlaConOtroTriggerDeSemaforoPoneRojoYLuegoAmarillo()
+    public void OlaConOtroTriggerYCiclistaHaciaAtras()
     {
         Control_Luz luz = Semaforo();
         Collider rojo = Crear<Collider>("rojo", "semaforo", luz.transform);
@@ -153,15 +153,10 @@ public class Pruebas
         Assert.Equal(new[] { "apagado", "apagado", "rojo" }, Luces(luz));
         ola.gameObject.SendMessage("OnTriggerExit", rojo);
         Assert.Equal(new[] { "apagado", "amarillo", "apagado" }, Luces(luz));
-    }
 
-    [Fact]
-    public void OlaAtrapaPorAtrasSoloAlIrHaciaAtras()
-    {
         Control_personaje ciclista = Ciclista();
         Collider front = Crear<Collider>("Front", "Player", ciclista.transform);
         Collider back = Crear<Collider>("Back", "Player", ciclista.transform);
-        Control_Ola ola = Ola();
         ola.gameObject.SendMessage("OnTriggerExit", back);
         Assert.Equal(-1, ciclista.dir);
         ola.gameObject.SendMessage("OnTriggerEnter", front);
@@ -197,12 +192,13 @@ public class Pruebas
     }
 
     [Fact]
-    public void BotSeDetieneEnSemaforoCerradoYAceleraAlAbrirse()
+    public void BotSeDetieneEnSemaforoCerradoYSigueAlAbrirseOAlSalir()
     {
         bot_controller bot = Bot();
         Control_Luz luz = Semaforo();
+        Collider trigger = Crear<Collider>("amarillo", "semaforo", luz.transform);
         luz.cambiarLuz(0);
-        bot.gameObject.SendMessage("OnTriggerEnter", Crear<Collider>("amarillo", "semaforo", luz.transform));
+        bot.gameObject.SendMessage("OnTriggerEnter", trigger);
         Cuadro(new[] { bot });
         Assert.True(bot.parado);
         Assert.Equal(0f, bot.actualVel);
@@ -213,16 +209,8 @@ public class Pruebas
         for (int i = 0; i < 70; i++)
             Cuadro(new[] { bot });
         Assert.InRange(bot.actualVel, bot.velBase, bot.velBase + 0.4f);
-    }
 
-    [Fact]
-    public void BotLiberadoAlSalirDelSemaforo()
-    {
-        bot_controller bot = Bot();
-        Control_Luz luz = Semaforo();
         luz.cambiarLuz(0);
-        Collider trigger = Crear<Collider>("rojo", "semaforo", luz.transform);
-        bot.gameObject.SendMessage("OnTriggerEnter", trigger);
         Cuadro(new[] { bot });
         bot.gameObject.SendMessage("OnTriggerExit", trigger);
         Cuadro(new[] { bot });
