@@ -78,15 +78,16 @@ public class Pruebas
     {
         Control_Luz luz = Semaforo();
         Assert.Equal(new[] { "verde", "apagado", "apagado" }, Luces(luz));
+        Assert.True(luz.estate);
         luz.cambiarLuz(1);
         Assert.Equal(new[] { "apagado", "apagado", "rojo" }, Luces(luz));
-        Assert.True(luz.estate);
+        Assert.False(luz.estate);
         luz.cambiarLuz(2);
         Assert.Equal(new[] { "apagado", "amarillo", "apagado" }, Luces(luz));
-        Assert.True(luz.estate);
+        Assert.False(luz.estate);
         luz.cambiarLuz(0);
         Assert.Equal(new[] { "verde", "apagado", "apagado" }, Luces(luz));
-        Assert.False(luz.estate);
+        Assert.True(luz.estate);
     }
 
     static Control_Ola Ola()
@@ -197,12 +198,12 @@ public class Pruebas
         bot_controller bot = Bot();
         Control_Luz luz = Semaforo();
         Collider trigger = Crear<Collider>("amarillo", "semaforo", luz.transform);
-        luz.cambiarLuz(0);
+        luz.cambiarLuz(1);
         bot.gameObject.SendMessage("OnTriggerEnter", trigger);
         Cuadro(new[] { bot });
         Assert.True(bot.parado);
         Assert.Equal(0f, bot.actualVel);
-        luz.cambiarLuz(1);
+        luz.cambiarLuz(0);
         Cuadro(new[] { bot });
         Assert.False(bot.parado);
         Assert.Equal(0.4f, bot.actualVel, 4);
@@ -210,7 +211,7 @@ public class Pruebas
             Cuadro(new[] { bot });
         Assert.InRange(bot.actualVel, bot.velBase, bot.velBase + 0.4f);
 
-        luz.cambiarLuz(0);
+        luz.cambiarLuz(2);
         Cuadro(new[] { bot });
         bot.gameObject.SendMessage("OnTriggerExit", trigger);
         Cuadro(new[] { bot });
@@ -275,6 +276,11 @@ public class Pruebas
             Assert.Equal(25f, logica.VelMundo);
             escritor.Write("30\r\n");
             Esperar(() => logica.VelMundo == 30);
+            //dos mensajes juntos y uno partido
+            escritor.Write("27\r\n3");
+            Thread.Sleep(300);
+            escritor.Write("5\r\n");
+            Esperar(() => logica.VelMundo == 35);
 
             Terminar(logica);
             Assert.Null(lector.ReadLine());
@@ -287,13 +293,33 @@ public class Pruebas
     }
 
     [Fact]
-    public void LogicaSinServidorSigueSinConexion()
+    public void LogicaSinServidorOTrasPerderloVuelveAConectarse()
     {
         Logica logica = Partida(out Control_personaje ciclista, out Control_Ola ola, out bot_controller bot);
-        ciclista.dir = 1;
-        Assert.Throws<NullReferenceException>(() => Cuadro(new[] { logica }, KeyCode.UpArrow));
-        Assert.Equal(19f, ola.velMundo);
-        Terminar(logica);
+        TcpListener servidor = new TcpListener(IPAddress.Loopback, 5000);
+        try
+        {
+            ciclista.dir = 1;
+            Cuadro(new[] { logica }, KeyCode.UpArrow);
+            Assert.Equal(19f, ola.velMundo);
+            servidor.Start();
+            Cuadro(new[] { logica });
+            servidor.AcceptTcpClient().Close();
+            Esperar(() =>
+            {
+                Cuadro(new[] { logica });
+                return servidor.Pending();
+            });
+            using TcpClient juego = servidor.AcceptTcpClient();
+            new StreamWriter(juego.GetStream()) { AutoFlush = true }.Write("40\r\n");
+            Esperar(() => logica.VelMundo == 40);
+            Terminar(logica);
+        }
+        finally
+        {
+            logica.gameObject.SendMessage("OnApplicationQuit");
+            servidor.Stop();
+        }
     }
 
     [Fact]

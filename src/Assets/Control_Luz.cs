@@ -13,6 +13,7 @@ public class Control_Luz : MonoBehaviour
         luz[0].GetComponent<MeshRenderer>().material = materiales[0];
         luz[1].GetComponent<MeshRenderer>().material = materiales[3];
         luz[2].GetComponent<MeshRenderer>().material = materiales[3];
+        estate = true;
     }
 
     // Update is called once per frame
@@ -43,11 +44,11 @@ public class Control_Luz : MonoBehaviour
         //estate define si los bots pueden pasa
         if (val == 0)
         {
-            estate = false;
+            estate = true;
         }
         else if (val == 1 || val == 2)
         {
-            estate = true;
+            estate = false;
         }
     }
 

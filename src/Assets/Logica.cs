@@ -148,12 +148,12 @@ public class Logica : MonoBehaviour
     public string readSocket()
     {//lee en el socket
         string result = string.Empty;
-        if (theStream.DataAvailable)
+        if (socketReady)
         {
-            Byte[] inStream = new Byte[1000];
-            theStream.Read(inStream, 0, (int)inStream.Length);
-            string returndata = System.Text.Encoding.UTF8.GetString(inStream);
-            result = returndata;
+            //lee una linea completa; null si el servidor cerro la conexion
+            string returndata = theReader.ReadLine();
+            socketReady = returndata != null;
+            result = returndata ?? string.Empty;
             Debug.Log("meseeee: " + result);
 
         }
@@ -188,7 +188,7 @@ public class Logica : MonoBehaviour
     //vuelve a abrir el socket, en caso de perder la conexion
     public void maintainConnection()
     {
-        if (!theStream.CanRead)
+        if (!socketReady)
         {
             setupSocket();
         }
