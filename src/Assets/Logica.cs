@@ -67,8 +67,8 @@ public class Logica : MonoBehaviour
         }
         //ola verde y mundo reciben la velocidad actual
         olaVerde.GetComponent<Control_Ola>().setVelMundo(VelMundo);
-        Vector3 rotY = new Vector3(0f, 0f, VelMundo);
-        mundo.transform.Rotate(rotY * Time.deltaTime *0.5f);
+        Vector3 rotZ = new Vector3(0f, 0f, VelMundo);
+        mundo.transform.Rotate(rotZ * Time.deltaTime *0.5f);
         foreach(GameObject go in bots)
         {
             go.GetComponent<bot_controller>().setVelMundo(VelMundo);
@@ -138,12 +138,12 @@ public class Logica : MonoBehaviour
     {//escribe en el socket
         if (!socketReady)
             return;
-        String foo = theLine + "\r\n";
-        Debug.Log("voy a enviar: " + foo);
+        String linea = theLine + "\r\n";
+        Debug.Log("voy a enviar: " + linea);
         theWriter = new StreamWriter(theStream);
-        theWriter.Write(foo);
+        theWriter.Write(linea);
         theWriter.Flush();
-        Debug.Log("Envie: " + foo);
+        Debug.Log("Envie: " + linea);
     }
     public string readSocket()
     {//lee en el socket
