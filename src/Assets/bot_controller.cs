@@ -16,7 +16,7 @@ public class bot_controller : MonoBehaviour
     void Start()
     {
         //cambia de color al bot
-        Material myMat = botColors[(int)Random.Range(0f, (float)botColors.Length)];
+        Material myMat = botColors[(int)Random.Range(0f, botColors.Length)];
         foreach(GameObject go in bodyParts)
         {
             go.GetComponent<MeshRenderer>().material = myMat;
@@ -74,8 +74,6 @@ public class bot_controller : MonoBehaviour
     //rutina de movimiento del bot
     public void AIBot()
     {
-        //valor con el que se compara el estado parado
-        bool detenido = true;
         if (semaforoActual != null)
         {//si hay un semaforo cerca
             if (!semaforoActual.GetComponentInParent<Control_Luz>().estate)
@@ -102,7 +100,7 @@ public class bot_controller : MonoBehaviour
                 }
 
                 break;
-            case bool n when (n == detenido):
+            case true:
                 //se está deteniendo
                 actualVel = 0;
 
