@@ -13,7 +13,7 @@ namespace VacuumShaders.CurvedWorld.Water
 //-----------------------------------------------------------------------------------------
 			public void Start ()
 			{
-				m_WaterBase = (WaterBase)base.gameObject.GetComponent (typeof(WaterBase));	
+				m_WaterBase = (WaterBase)gameObject.GetComponent (typeof(WaterBase));	
 			}
 			
 		
@@ -21,7 +21,7 @@ namespace VacuumShaders.CurvedWorld.Water
 			public void Update ()
 			{
 				if (!m_WaterBase)
-					m_WaterBase = (WaterBase)base.gameObject.GetComponent (typeof(WaterBase));
+					m_WaterBase = (WaterBase)gameObject.GetComponent (typeof(WaterBase));
 
 				if (specularLight && m_WaterBase.sharedMaterial)
 					m_WaterBase.sharedMaterial.SetVector ("_WorldLightDir", specularLight.transform.forward);
